@@ -309,9 +309,8 @@ namespace MIROLIX.SGR.Business
                     {
                         return false;
                     }
-                    // Result is not refreshed after this delete, so the check below still sees the
-                    // ticket update's result and cannot catch a failure here.
                     datDoc.DeleteByIdTicket(entity.IdTicket);
+                    Result = datDoc.Result;
                     if (Result.HasError)
                     {
                         return false;

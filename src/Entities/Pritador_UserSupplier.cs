@@ -1,0 +1,8 @@
+namespace MIROLIX.SGR.Entities
+{
+    public class Pritador_UserSupplier
+    {
+        public string IdUser { get; set; }
+        public string IdSupplier { get; set; }
+    }
+}
