@@ -4,7 +4,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 if [ ! -d /etc/postgresql/15/main ]; then
-    apt-get update && apt-get install -y postgresql-15
+    apt-get update && DEBIAN_FRONTEND=noninteractive apt-get install -y postgresql
 fi
 pg_ctlcluster 15 main status >/dev/null || pg_ctlcluster 15 main start
 su postgres -c "psql -q -v ON_ERROR_STOP=1" <<'SQL'
