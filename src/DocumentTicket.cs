@@ -131,8 +131,6 @@ namespace MIROLIX.SGR.Business
             {
                 using (TransactionScope transaction = new TransactionScope(TransactionScopeOption))
                 {
-                    // The value in ret is never returned; success is decided only by
-                    // Result.HasError.
                     ret = datDocumentTicket.UpdateOne(entity);
                     Result = datDocumentTicket.Result;
                     if (Result.HasError)
@@ -148,8 +146,8 @@ namespace MIROLIX.SGR.Business
                 Result = new FluxResult(className, ex);
                 return false;
             }
-            // True whenever no error was reported, even if the data layer returned false.
-            return true;
+            // Returns the data layer's flag, so false with no error means no row was updated.
+            return ret;
         }
 
         #endregion

@@ -282,8 +282,8 @@ namespace MIROLIX.SGR.Business
                 Result = new FluxResult(className, ex);
                 return false;
             }
-            // Returns true on no error, ignoring the ret flag.
-            return true;
+            // Returns the data layer's flag, so false with no error means no row was updated.
+            return ret;
         }
 
 

@@ -115,8 +115,7 @@ namespace MIROLIX.SGR.Business
                 Result = new FluxResult(className, ex);
                 return false;
             }
-            // Returns the data layer's flag, unlike UpdateOne, which returns true whenever there
-            // is no error.
+            // Returns the data layer's flag, as UpdateOne does.
             return ret;
         }
 
@@ -142,8 +141,8 @@ namespace MIROLIX.SGR.Business
                 Result = new FluxResult(className, ex);
                 return false;
             }
-            // The ret flag is ignored; only Result decides success.
-            return true;
+            // Returns the data layer's flag, so false with no error means no row was updated.
+            return ret;
         }
 
         #endregion
