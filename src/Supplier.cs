@@ -125,7 +125,6 @@ namespace MIROLIX.SGR.Business
         public bool ChangesStatus(string ContainerCodeName, string FieldName, string ToValue, string IdEntity, 
             string IdUserUpdate, string Comments, int idDestinations)
         {
-            bool b = false;
             try
             {
                 using (var transaction = new System.Transactions.TransactionScope(TransactionScopeOption))
@@ -151,7 +150,7 @@ namespace MIROLIX.SGR.Business
                 Result = new FluxResult(className, ex);
                 return false;
             }
-            // The b flag is never set; the return value comes only from Result.
+            // The return value comes only from Result.
             return true;
         }
 

@@ -303,7 +303,7 @@ namespace MIROLIX.SGR.Business
 
                 using (TransactionScope transaction = new TransactionScope(TransactionScopeOption))
                 {
-                    bool ret = datTicket.UpdateOne(entity);
+                    datTicket.UpdateOne(entity);
                     Result = datTicket.Result;
                     if (Result.HasError)
                     {
@@ -387,7 +387,6 @@ namespace MIROLIX.SGR.Business
         /// </summary>
         public bool ChangesStatus(long idTicket, string idStatus, string IdUserUpdate)
         {            
-            bool b = false;
             DataAccess.Tracking datTra = new DataAccess.Tracking();
             PritadorTracking entiTra = new PritadorTracking();
 
@@ -427,7 +426,7 @@ namespace MIROLIX.SGR.Business
                     string message = "Cambio de Estado a " + estado;
                     // For example, "4" saves status 4 with the message "Cambio de Estado a
                     // Cerrado".
-                    b = datTicket.ChangesStatus(idTicket, int.Parse(idStatus));
+                    datTicket.ChangesStatus(idTicket, int.Parse(idStatus));
                     Result = datTicket.Result;
                     if (datTicket.Result.HasError)
                     {
