@@ -195,8 +195,8 @@ namespace MIROLIX.SGR.Business
                         if (Result.HasError) return 0;
                     }
 
-                    // The first tracking row is status 1 (Nuevo) with a fixed creation message.
-                    entiTra.IdStatus = 1;
+                    // The first tracking row is status Nuevo with a fixed creation message.
+                    entiTra.IdStatus = (int)Enum.Status.Nuevo;
                     entiTra.CreatedAt = DateTime.Now;
                     entiTra.IdTicket = ret;
                     entiTra.IdUser = entity.IdUser;
@@ -209,9 +209,9 @@ namespace MIROLIX.SGR.Business
                     }
 
                     // The same tracking object is reused; one minute is added so this row sorts
-                    // after the creation row. It holds status 2 (Pregunta) and the caller's text.
+                    // after the creation row. It holds status Pregunta and the caller's text.
                     entiTra.CreatedAt = DateTime.Now.AddMinutes(1);
-                    entiTra.IdStatus = 2;
+                    entiTra.IdStatus = (int)Enum.Status.Pregunta;
                     entiTra.Message = text;
                     datTra.InsertOne(entiTra);
                     Result = datTra.Result;
@@ -342,8 +342,8 @@ namespace MIROLIX.SGR.Business
                         if (Result.HasError) return false;
                     }
 
-                    // Status -2 is Enum.Status.Modificado, marking an edit in the history.
-                    entiTra.IdStatus = -2;
+                    // Status Modificado marks an edit in the history.
+                    entiTra.IdStatus = (int)Enum.Status.Modificado;
                     entiTra.CreatedAt = DateTime.Now;
                     entiTra.IdTicket = entity.IdTicket;
                     entiTra.IdUser = entity.IdUser;
